@@ -33,5 +33,6 @@ public enum Role
     Masked,//面具
     Revenge,//复仇
     Envoy,//遣使
-    Trap//陷阱
+    Trap,//陷阱
+    None//未选择
 }
