@@ -206,9 +206,9 @@ public class Card_base_10 : Card_base//痛打落水狗
 
     private void DoubleTake(ref int dam, OnceFightRole fightRole)
     {
-        // Doubles the owner's own incoming dam once, so this card trades the attack bonus for
+        // Doubles the next hit the owner takes, once, so this card trades the attack bonus for
         // taking double damage.
-        fightRole.dam *= 2;
+        dam *= 2;
         fightRole.ac_takeDamageBegin -= DoubleTake;
         Log("10.2");
     }

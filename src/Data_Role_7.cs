@@ -9,8 +9,6 @@ public class Data_Role_7 : Data_Role                //信使角色
 
     private void Ac_turnFightEnd(OneTurnFight turnFight)
     {
-        // The handler unhooks after the first round end, so this only works when that round is
-        // turn 5, which needs the role to join the fight then.
         if (turnFight.TurnCount == 5)
         {
             if (belongFightRole.nowHp != 0)//当信使未死亡时, 第五回合战斗结束时，将自身回复至100
@@ -18,7 +16,7 @@ public class Data_Role_7 : Data_Role                //信使角色
                 // Health is set to 100 even if maxHp is lower.
                 belongFightRole.nowHp = 100;
             }
+            turnFight.ac_turnFightEnd -= Ac_turnFightEnd;
         }
-        turnFight.ac_turnFightEnd -= Ac_turnFightEnd;
     }
 }

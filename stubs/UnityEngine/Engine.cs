@@ -141,7 +141,9 @@ namespace UnityEngine
 
         public static void Run(TextReader input)
         {
+            quit = false;
             SceneManager.LoadScene(0);
+            Engine.Frame();
             Engine.Frame();
             string line;
             while (!quit && (line = input.ReadLine()) != null)
@@ -182,7 +184,7 @@ namespace UnityEngine
         public static void Wait(float seconds)
         {
             int frames = (int)Math.Round(seconds / Engine.Step);
-            for (int i = 0; i < frames && !quit; i++) Engine.Frame();
+            for (int i = 0; i < frames; i++) Engine.Frame();
         }
 
         /// <summary>Each object active in the hierarchy, indented under its parent.</summary>
