@@ -138,12 +138,12 @@ public class JobTests
         Assert.True(Fight.playerDeck.gameObject.activeSelf && Fight.enemyDeck.gameObject.activeSelf);
         Assert.Equal(FightState.word, Fight.fightState);
         Assert.Equal(6, Game.lastRoles.Count);
-        Player.Wait(0.6f);
+        Player.Wait(0.25f);
+        string first = Game.GetWordData(Game.playRole, Enemy()).speakContent[0];
+        Assert.Equal(first.Substring(0, 3), Bubble());
+        Player.Wait(0.35f);
         Assert.Equal(5, Held(Fight.playerHand).Length);
         Assert.Equal(5, Held(Fight.enemyHand).Length);
-        string first = Game.GetWordData(Game.playRole, Enemy()).speakContent[0];
-        Assert.StartsWith(Bubble(), first);
-        Assert.NotEqual(first, Bubble());
         World.WaitUntil(() => Fight.fightState == FightState.show);
         Player.Wait(0.7f);
         Assert.Equal(6, Held(Fight.playerHand).Length);
@@ -207,10 +207,11 @@ public class JobTests
         Player.Wait(1.2f);
         string[] steps = Fight.fightProcess.processText.text.Split('\n');
         Assert.StartsWith(myCard + "：", steps[0]);
-        string output = World.Output(() => World.WaitUntil(() => Fight.TurnCount == 2));
+        string output = World.Output(() => World.WaitUntil(() => Fight.TurnCount == 2 || Fight.fightState == FightState.end));
         Assert.Contains("sound: atk", output);
         Assert.StartsWith(theirCard + "：", Fight.fightProcess.processText.text.Split('\n')[2]);
         Assert.False(Fight.fightProcess.gameObject.activeSelf);
+        if (Fight.fightState == FightState.end) return; // a knockout in the first turn ends the duel
         Player.Wait(0.7f);
         Assert.Equal(5, Held(Fight.playerHand).Length);
         Assert.Equal(FightState.show, Fight.fightState);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Xunit;
 
 public abstract class DuelTest
@@ -31,6 +32,10 @@ public abstract class DuelTest
         (Card_base)Activator.CreateInstance(typeof(Card_base).Assembly.GetType("Card_base_" + id));
 
     protected void Play(int id) => Card(id).Effect(a, b, otf);
+
+    /// <summary>Raises one of OneTurnFight's round events, as TurnFightStart and TurnEnd do.</summary>
+    protected void Raise(string name, params object[] args) =>
+        ((Delegate)typeof(OneTurnFight).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(otf))?.DynamicInvoke(args);
 }
 
 public class DamageRules : DuelTest
@@ -275,6 +280,47 @@ public class CardEffects : DuelTest
     }
 
     [Fact]
+    public void Card25_SwapsHealthAtRoundEndClampedToEachMaxOnce()
+    {
+        b.data.maxHp = 10;
+        (a.nowHp, b.nowHp) = (15, 4);
+        Play(25);
+        Raise("ac_turnFightEnd", otf);
+        Assert.Equal((4, 10), (a.nowHp, b.nowHp));
+        Raise("ac_turnFightEnd", otf);
+        Assert.Equal((4, 10), (a.nowHp, b.nowHp));
+    }
+
+    [Fact]
+    public void Card28_EachSideTakesItsOwnDamAgainAtRoundEnd()
+    {
+        a.atk = 3;
+        b.atk = 1;
+        Play(28);
+        a.CountDamage(b);
+        b.CountDamage(a);
+        Raise("ac_turnFightEnd", otf);
+        Assert.Equal((16, 16), (a.nowHp, b.nowHp));
+    }
+
+    [Theory]
+    [InlineData(29, true, 0)]
+    [InlineData(29, false, 0)]
+    [InlineData(30, true, 1)]
+    [InlineData(30, false, 1)]
+    public void Card29And30_ClearTheOtherSidesSlot(int id, bool heldByOne, int slot)
+    {
+        OnceFightRole holder = heldByOne ? a : b, other = heldByOne ? b : a;
+        Card(1).AddEffect(other, 0, otf);
+        Card(2).AddEffect(other, 1, otf);
+        Card(id).AddEffect(holder, 0, otf);
+        Raise("ac_effectCountBegin", otf);
+        Assert.Null(other.cardEffect[slot]);
+        Assert.NotNull(other.cardEffect[1 - slot]);
+        Assert.NotNull(holder.cardEffect[0]);
+    }
+
+    [Fact]
     public void Card26_HealsOpponentOne()
     {
         b.nowHp = 15;
@@ -290,6 +336,9 @@ public class CardEffects : DuelTest
         b.CountDamage(a);
         a.CountDamage(b);
         Assert.Equal((20, 20), (a.nowHp, b.nowHp));
+        Raise("ac_turnFightEnd", otf);
+        a.CountDamage(b);
+        Assert.Equal(15, b.nowHp);
     }
 
     [Theory]
@@ -319,6 +368,40 @@ public class RoleTalents : DuelTest
         b.atk = hit;
         b.CountDamage(a);
         Assert.Equal((hp, left), (a.nowHp, a.data.GetAttr("护盾")));
+    }
+
+    [Theory]
+    [InlineData(15, 16, 0)]
+    [InlineData(20, 20, 1)]
+    public void Knight_EachRoundHealsOneWhenHurtElseTakesOneShield(int hp, int after, int shield)
+    {
+        Seat(new Data_Role_1());
+        a.nowHp = hp;
+        Raise("ac_turnFightBegin");
+        Assert.Equal((after, shield), (a.nowHp, a.data.GetAttr("护盾")));
+    }
+
+    [Fact]
+    public void Team_LethalHitOnceLeavesHealthFromRoundStart()
+    {
+        Seat(new Data_Role_3());
+        a.nowHp = 5;
+        Raise("ac_turnFightBegin");
+        b.atk = 9;
+        b.CountDamage(a);
+        Assert.Equal((5, 0), (a.nowHp, a.data.GetAttr("重生")));
+        b.atk = 3;
+        b.CountDamage(a);
+        Assert.Equal(2, a.nowHp);
+    }
+
+    [Fact]
+    public void Trap_GainsOneAtkEveryTimeEffectsAreCounted()
+    {
+        Seat(new Data_Role_8());
+        Raise("ac_effectCountBegin", otf);
+        Raise("ac_effectCountBegin", otf);
+        Assert.Equal(2, a.atk);
     }
 
     [Fact]
