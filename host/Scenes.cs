@@ -94,8 +94,8 @@ public static class Scenes
         fm.fightProcess = process.AddComponent<FightProcess>();
         fm.fightProcess.processText = MakeText("ProcessText", process.transform, 0, 0, "");
         fm.tweenImg = Make("TweenImg", fight.transform, 0, 0).transform;
-        MakeCard("Card", fm.tweenImg).gameObject.SetActive(false);
-        fm.displayCard = MakeCard("Display", fight.transform);
+        MakeCard("CardTemplate", "Card", fm.tweenImg).gameObject.SetActive(false);
+        fm.displayCard = MakeCard("DisplayCard", "Display", fight.transform);
         fm.displayCard.transform.localPosition = new Vector3(-800, 0);
     }
 
@@ -111,10 +111,9 @@ public static class Scenes
         return hand;
     }
 
-    static OneCard MakeCard(string prefix, Transform parent)
+    static OneCard MakeCard(string name, string prefix, Transform parent)
     {
-        Image image = MakeImage(prefix + "Template", parent, 0, 0);
-        if (prefix == "Display") image.gameObject.name = "DisplayCard";
+        Image image = MakeImage(name, parent, 0, 0);
         OneCard card = image.gameObject.AddComponent<OneCard>();
         card.cardName = MakeText(prefix + "Name", image.transform, 0, 60, "");
         card.cardImg = MakeImage(prefix + "Img", image.transform, 0, 20);
