@@ -65,6 +65,7 @@ public class JobTests
     /// <summary>Runs a duel with the roles' decks and health set for it, then puts them back.</summary>
     static void WithRoles(Role player, Role enemy, int[] playerCards, int enemyHp, Action duel)
     {
+        World.Title();
         Data_Role a = Game.GetRoleData(player), b = Game.GetRoleData(enemy);
         int[] cards = a.holdCard;
         int hp = b.maxHp;
@@ -249,6 +250,7 @@ public class JobTests
     [Fact]
     public void Envoy_AliveAfterRoundFiveEndsItAt100()
     {
+        World.Title();
         Data_Role envoy = Game.GetRoleData(Role.Envoy);
         int hp = envoy.maxHp;
         try
