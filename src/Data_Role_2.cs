@@ -13,8 +13,8 @@ public class Data_Role_2:Data_Role
     {
         if (_damage == 0&&GetAttr(buff_tlent)==0)
         {            
-            // This adds a second DoubleDamage hook each time, but a charge is used only once
-            // because the attribute count gates it.
+            // Unhooked first, so DoubleDamage stays hooked once however often a charge is stored.
+            fightRole.ac_countDamageBegin -= DoubleDamage;
             fightRole.ac_countDamageBegin += DoubleDamage;
             SetAttr(buff_tlent, 1);
         }

@@ -245,7 +245,7 @@ public class FightManager : MonoBehaviour
         }
         else
         {
-            alpha = 0.56f + 0.43f * (_ratio - 0.8f) / 0.2f;
+            alpha = 0.56f + 0.43f * (_ratio - 0.7f) / 0.3f;
         }
 
         float scale = 0;

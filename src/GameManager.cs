@@ -534,11 +534,12 @@ public class GameManager : MonoBehaviour
         Vector2 subPos = endPos - startPos;
         float subSize = endScale - startScale;
         // Runs once per frame. The first pass is on the calling frame with fraction 0, and the
-        // loop ends on the first frame whose fraction reaches 1. Example: with timer 0.5, after
-        // 0.25 s the fraction is 0.5, so the card sits halfway.
+        // loop ends on the first frame whose fraction reaches 1, capped there so the card stops on
+        // its end; a zero timer goes there at once. Example: with timer 0.5, after 0.25 s the
+        // fraction is 0.5, so the card sits halfway.
         while (timeRatio<1)
         {
-            timeRatio = (Time.time - startTime) / timer;
+            timeRatio = timer > 0 ? Mathf.Clamp01((Time.time - startTime) / timer) : 1;
             
             Tuple<float,float> r = ratio(timeRatio);
             card.rectTransform.position = startPos + subPos * r.Item1;

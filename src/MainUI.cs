@@ -47,6 +47,11 @@ public class MainUI : MonoBehaviour
     {
         int nowSite = GameManager.Instacne.site;
 
+        Transform nowTran = mapImg.transform.Find(nowSite.ToString());
+        line.startPos = nowTran.position;
+        nowTran.GetComponent<Image>().color = color_gery;
+        nowTran.gameObject.SetActive(true);
+
         // Same step as GameManager.ReCountSite. Example: site 17 gives (7 + 1) / 2 + 20 = 24.
         // Nodes are found by child name, and if no child has the next number the line is hidden.
         int changeSite = (nowSite % 10 + 1) / 2 + (nowSite / 10 + 1) * 10;
@@ -56,12 +61,6 @@ public class MainUI : MonoBehaviour
             line.gameObject.SetActive(false);
             return;
         }
-
-        Transform nowTran = mapImg.transform.Find(nowSite.ToString());
-        line.startPos = nowTran.position;
-        nowTran.GetComponent<Image>().color = color_gery;
-        nowTran.gameObject.SetActive(true);
-
 
         line.endPos = changeTran.position;
         changeTran.GetComponent<Image>().color = color_red;
@@ -86,8 +85,8 @@ public class MainUI : MonoBehaviour
     {
         gameObject.SetActive(true);
         // Reads the current site, so the site must be advanced before this call for the line to
-        // move.
-        UpdateLinePos();
+        // move. Earlier nodes are hidden again.
+        ClearMap();
     }
 
     public void GoBack()

@@ -52,15 +52,18 @@ public class PlayerAdsData
             if (!theAdReady)
             {
                 Debug.Log("加载公告");
-                // The rewarded placement is always loaded, whatever type is shown later.
-                Advertisement.Load("Rewarded_Android", new AdsLoadListener(this));
+                // Every placement is loaded, so whichever type is shown next has been loaded.
+                foreach (string path in adsPathList)
+                {
+                    Advertisement.Load(path, new AdsLoadListener(this));
+                }
                
             }
         }
     }
     public void ShowAdsByType(AdsType adsType,System.Action<bool> callBack=null)
     {
-        // Readiness ignores adsType; any type counts as ready once the rewarded ad has loaded.
+        // Readiness ignores adsType, since LoadOneAd loads every placement together.
         if (IsReadyByType(adsType))//如果时准备时期
         {
             //显示，删除准备标志符
@@ -100,7 +103,7 @@ public class AdsInitializeListener : IUnityAdsInitializationListener
 
     public void OnInitializationComplete()
     {
-        Advertisement.Load("Rewarded_Android", new AdsLoadListener(belong));
+        belong.LoadOneAd();
         Debug.Log("广告初始化成功 " );
 
     }
@@ -144,7 +147,8 @@ public class AdsCallBack : IUnityAdsShowListener
     }
     public void OnUnityAdsShowClick(string placementId)
     {
-        SetBack("OnUnityAdsShowClick", false);
+        // A click is no result; the show's end answers the caller once.
+        Debug.Log("OnUnityAdsShowClick");
     }
 
     public void OnUnityAdsShowComplete(string placementId, UnityAdsShowCompletionState showCompletionState)

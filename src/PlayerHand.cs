@@ -98,9 +98,12 @@ public class PlayerHand : MonoBehaviour
 
     public void Clear()
     {
+        thisHandChooseCard = null;
         foreach(Transform t in transform)
         {
-            t.gameObject.SetActive(false);
+            // Playing out a held card hides its slot; the card itself is hidden with it.
+            OneCard held = t.GetComponent<OneHandCard>().OnPlayThisCard();
+            if (held != null) held.gameObject.SetActive(false);
         }
     }
 }

@@ -184,6 +184,26 @@ public class JobTests
         Assert.Same(Held(Fight.enemyHand)[0], Fight.enemyHand.thisHandChooseCard);
         Assert.Equal(Color.white, held[0].HoldCard.image.color);
         Assert.NotEqual(Color.white, held[1].HoldCard.image.color);
+
+        OneCard card = held[1].HoldCard;
+        Fight.playerHand.Clear();
+        Assert.Null(Fight.playerHand.thisHandChooseCard);
+        Assert.Null(held[1].HoldCard);
+        Assert.False(card.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void Tween_EndsOnItsEndPositionAndScaleAlsoWithNoTime()
+    {
+        StartGame();
+        World.Click("FightBtn");
+        foreach (float time in new[] { 0.05f, 0f })
+        {
+            Game.TweenUIImage(Fight.displayCard, time, null, new Vector2(0, 0), new Vector2(100, 50), 1, 2);
+            Player.Wait(0.1f);
+            Assert.Equal(new Vector3(100, 50, 0), Fight.displayCard.transform.position);
+            Assert.Equal(2f, Fight.displayCard.transform.localScale.x);
+        }
     }
 
     [Fact]
@@ -285,8 +305,12 @@ public class JobTests
             World.WaitUntil(() => Game.mainUI.gameObject.activeSelf);
             Assert.Equal(Hp(Fight.playerAttr) >= Hp(Fight.enemyAttr) ? player : enemy, Game.playRole);
             Assert.Equal(10 * (site / 10 + 1) + (site % 10 + 1) / 2, Game.site);
+            string[] shown = Game.mainUI.mapImg.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.gameObject.name).ToArray();
+            Assert.Equal(Game.site.ToString(), shown[0]);
+            Assert.Equal(Game.site == 51 ? 1 : 2, shown.Length);
         }
         Assert.Equal(51, Game.site);
+        Assert.Equal(0.6431373f, Game.mainUI.mapImg.transform.Find("51").GetComponent<Image>().color.r, 4);
         Assert.Equal(3, Game.lastRoles.Count);
 
         World.Click("FightBtn");
@@ -313,6 +337,17 @@ public class JobTests
         Assert.Contains("ads: showing Rewarded_Android", output);
         Assert.Contains("COMPLETED", output);
         Assert.Contains("ads: loaded Rewarded_Android", output);
+
+        var ads = new PlayerAdsData();
+        ads.Init();
+        bool? shown = null;
+        ads.ShowAdsByType(AdsType.Inter, done => shown = done);
+        Assert.True(shown);
+        var answers = new System.Collections.Generic.List<bool>();
+        var show = new AdsCallBack(answers.Add);
+        show.OnUnityAdsShowClick("Rewarded_Android");
+        show.OnUnityAdsShowComplete("Rewarded_Android", UnityEngine.Advertisements.UnityAdsShowCompletionState.COMPLETED);
+        Assert.Equal(new[] { true }, answers);
     }
 
     [Fact]

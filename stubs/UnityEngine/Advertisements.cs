@@ -1,6 +1,7 @@
 // Stand-in for the Unity Ads SDK: there is no ad network here. Initialize succeeds, Load loads
-// and Show plays to the end at once; each prints what it did.
+// and Show plays a loaded placement to the end at once, using it up; each prints what it did.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine.Advertisements
 {
@@ -32,6 +33,7 @@ namespace UnityEngine.Advertisements
     public static class Advertisement
     {
         public static bool isInitialized { get; private set; }
+        static readonly HashSet<string> loaded = new HashSet<string>();
 
         public static void Initialize(string gameId, bool testMode, IUnityAdsInitializationListener initializationListener)
         {
@@ -42,12 +44,19 @@ namespace UnityEngine.Advertisements
 
         public static void Load(string placementId, IUnityAdsLoadListener loadListener)
         {
+            loaded.Add(placementId);
             Console.WriteLine("ads: loaded " + placementId);
             loadListener.OnUnityAdsAdLoaded(placementId);
         }
 
         public static void Show(string placementId, IUnityAdsShowListener showListener)
         {
+            if (!loaded.Remove(placementId))
+            {
+                Console.WriteLine("ads: not loaded " + placementId);
+                showListener.OnUnityAdsShowFailure(placementId, UnityAdsShowError.UNKNOWN, "not loaded");
+                return;
+            }
             Console.WriteLine("ads: showing " + placementId);
             showListener.OnUnityAdsShowStart(placementId);
             showListener.OnUnityAdsShowComplete(placementId, UnityAdsShowCompletionState.COMPLETED);

@@ -45,6 +45,7 @@ namespace UnityEngine
     {
         public const float Rad2Deg = 57.29578f;
         public static int Clamp(int value, int min, int max) => Math.Clamp(value, min, max);
+        public static float Clamp01(float value) => Math.Clamp(value, 0f, 1f);
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
     }
 }
