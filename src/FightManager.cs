@@ -658,7 +658,7 @@ public class OnceFightRole
         ac_takeDamageBeginBack?.Invoke(ref _damage, this);
         ac_takeDamageBeginEnd?.Invoke(ref _damage, this);
 
-        Debug.Log($"{$"{belongRole} 承受伤害{_damage}"}");
+        Debug.Log($"{belongRole} 承受伤害{_damage}");
         nowHp -= _damage;
         // The clamp also caps at maxHp, so a negative value left by the hooks heals no further
         // than maxHp.
