@@ -4,7 +4,7 @@ public class Data_Role_4:Data_Role
     /// <summary>
     /// Reading a missing key also stores it as 0.
     /// </summary>
-    private int z_count
+    private int rhythmCount
     {
         get
         {
@@ -31,23 +31,23 @@ public class Data_Role_4:Data_Role
     public override void AddOneFight(OneTurnFight _otf, OnceFightRole _role)
     {
         base.AddOneFight(_otf, _role);
-        _role.ac_countDamageBegin += ReCall;
-        _role.ac_takeDamageBegin += ReCall1;
-        z_count = 0;
+        _role.ac_countDamageBegin += Rhythm_DealDamage;
+        _role.ac_takeDamageBegin += Rhythm_TakeHit;
+        rhythmCount = 0;
     }
     /// <summary>
     /// A stack is gained for each count step that deals damage above zero.
     /// </summary>
-    private void ReCall(ref int f, OnceFightRole fightRole)
+    private void Rhythm_DealDamage(ref int f, OnceFightRole fightRole)
     {
         if(f>0)
-            z_count += 1;
+            rhythmCount += 1;
     }
-    private void ReCall1(ref int f, OnceFightRole fightRole)
+    private void Rhythm_TakeHit(ref int f, OnceFightRole fightRole)
     {
         // A stack is gained when hit while the opponent has attack and this fighter has defence,
         // whatever the damage.
         if(opposite.atk!=0&&fightRole.def!=0)
-            z_count += 1;
+            rhythmCount += 1;
     }
 }

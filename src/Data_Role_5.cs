@@ -5,9 +5,9 @@ public class Data_Role_5:Data_Role
         base.AddOneFight(_otf, _role);
         // Starts each fight with 3 shield that is never refilled.
         SetAttr("护盾", 3);
-        _role.ac_takeDamageBegin += Talent_Team1;
+        _role.ac_takeDamageBegin += Masked_Shield;
     }
-    public void Talent_Team1(ref int _damage, OnceFightRole fightRole)
+    public void Masked_Shield(ref int _damage, OnceFightRole fightRole)
     {
         int shield = GetAttr("护盾");
         if (shield > 0)

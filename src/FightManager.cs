@@ -160,7 +160,7 @@ public class FightManager : MonoBehaviour
 
         OneCard tween2 = GetOneTweenImg();
         tween2.SetCardData(GameManager.GetCardData(cardId_enemy));
-        GameManager.Instacne.TweenUIImage(tween2, drawTweenTime, () => DrawCard_1(tween, tween2),
+        GameManager.Instacne.TweenUIImage(tween2, drawTweenTime, () => DrawCardEnd(tween, tween2),
             enemyDeck.rectTransform.position, enemyHand.rectTransform.position,
             deckCardScale, handCardScale, Hover);
     }
@@ -178,7 +178,7 @@ public class FightManager : MonoBehaviour
         }
         return new Tuple<float, float>(ratio,alpha);
     }
-    void DrawCard_1(OneCard one, OneCard two)
+    void DrawCardEnd(OneCard one, OneCard two)
     {
         playerHand.GetOneCard(one);
         enemyHand.GetOneCard(two);
@@ -366,12 +366,12 @@ public class FightManager : MonoBehaviour
     {
         // speakRole[i] is compared against whether role1 is side A. When they match, the line goes
         // to the player's bubble; otherwise it goes to the enemy's.
-        bool re = _data.role1 == (int)fightRole_A.belongRole;
+        bool role1IsA = _data.role1 == (int)fightRole_A.belongRole;
         for (int i = 0; i < _data.speakContent.Length; i++)
         {
             Text showtext;
             Image showimg;
-            if (re == _data.speakRole[i])
+            if (role1IsA == _data.speakRole[i])
             {
                 showimg = playerWordImg;
                 showtext = playerWordText;
